@@ -5,7 +5,6 @@ using Random = UnityEngine.Random;
 using GooglePlayGames;                    
 using GooglePlayGames.BasicApi;
 using Assets.Code.States;
-using Assets.Scripts.Lightweight;
 using Assets.Code.Interfaces;
 using GoogleMobileAds.Api;
 
@@ -65,6 +64,7 @@ namespace Assets.Code.States
 		public BeginState(StateManager managerRef)
 		{
 			manager = managerRef;
+			manager.DrawBorder();
 			
 			interstitialScript = manager.GetComponent<InterstitialScript>();
 

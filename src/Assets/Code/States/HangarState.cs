@@ -5,7 +5,6 @@ using Random = UnityEngine.Random;
 using GooglePlayGames;                    
 using GooglePlayGames.BasicApi;
 using Assets.Code.States;
-using Assets.Scripts.Lightweight;
 using Assets.Code.Interfaces;
 using GoogleMobileAds.Api;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Code.Interfaces;
-using Assets.Scripts;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
