@@ -53,7 +53,7 @@ public class IAPScript : MonoBehaviour {
 
 	public void ShowGUI()
 	{
-		GUI.Label(new Rect(0, 150, 1080, 100), thisLanguageManager.GetTextValue("Coins.Key") + " " + balance, style);
+		GUI.Label(new Rect(0, 150, 1080, 100), balance + " " + thisLanguageManager.GetTextValue("Coins.Key"), style);
 		for (int i = 0; i < 6; i++)
 		{
 			float y = 300 + i * 230;
