@@ -56,7 +56,7 @@ public static class Scenes
 		Box(Child(obstacle, "Gap", -8.05f), "trigger", 2.5f, 0.6f, true);
 
 		Box(Child(null, "Finish"), "Finish", 100, 1, true);
-		Child(null, "ShockWaveExplosion");
+		Child(null, "ShockWaveExplosion").AddComponent<Renderer>().material = new Material("ShockWave");
 
 		GameObject online = Child(null, "OnlinePlayer");
 		online.AddComponent<Rigidbody>();

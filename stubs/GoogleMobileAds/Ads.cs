@@ -7,12 +7,11 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Top }
 
 	public class AdSize
 	{
 		public static readonly AdSize Banner = new AdSize();
-		public override string ToString() { return "banner"; }
 	}
 
 	public class AdRequest

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState();
 		public int fontSize;
 		public TextAnchor alignment;
-		public Font font;
 	}
 
 	public class GUIContent
