@@ -54,6 +54,22 @@ public abstract class GameTest : IDisposable
 		Frames(2);
 	}
 
+	/// <summary>Puts the gap of the newest obstacle at x, at height y.</summary>
+	protected static void PlaceGap(string obstacle, float x, float y)
+	{
+		GameObject.Find(obstacle).transform.position = new Vector3(x + 8.05f, y, 0);
+	}
+
+	/// <summary>Plays from the menu until the results box stops, with the given score.</summary>
+	protected static void PlayFor(int score)
+	{
+		Tap(540, 1400);
+		Frames(5);
+		Find<PlayerControl>("Player").playerScore = score;
+		PlaceGap("Obstacle0", 5, 0.3f);
+		Frames(90 + 30);
+	}
+
 	protected static bool Drawn(string text) { return Engine.drawn.Any(line => line.Contains(text)); }
 
 	/// <summary>What was printed since the last call.</summary>

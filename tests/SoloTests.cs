@@ -7,22 +7,6 @@ public class SoloTests : GameTest
 {
 	static PlayerControl Ship { get { return Find<PlayerControl>("Player"); } }
 
-	/// <summary>Puts the gap of the newest obstacle at x, at height y.</summary>
-	static void PlaceGap(string obstacle, float x, float y)
-	{
-		GameObject.Find(obstacle).transform.position = new Vector3(x + 8.05f, y, 0);
-	}
-
-	/// <summary>Plays from the menu until the results box stops, with the given score.</summary>
-	static void PlayFor(int score)
-	{
-		Tap(540, 1400);
-		Frames(5);
-		Ship.playerScore = score;
-		PlaceGap("Obstacle0", 5, 0.3f);
-		Frames(90 + 30);
-	}
-
 	[Fact]
 	public void ASoloRunScoresSteersAndCrashes()
 	{
