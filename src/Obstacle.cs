@@ -54,9 +54,9 @@ public class Obstacle : MonoBehaviour
 			Debug.Log ("obstacle respawmed = " + Time.timeSinceLevelLoad);
 		}
 		foreach (GameObject o in obstacles) {
-			// Once any obstacle is below y 3.05, another spawn is scheduled each frame until
+			// Once any obstacle is below y 3.05, another spawn is scheduled, one at a time, until
 			// numberOfObstacles have been made.
-			if (o.transform.position.y < 3.05f && totalNumberOfObstacles < numberOfObstacles)
+			if (o.transform.position.y < 3.05f && totalNumberOfObstacles < numberOfObstacles && !IsInvoking ("CreateObstacles"))
 				Invoke ("CreateObstacles", spawnDelay);
 		}
 	}

@@ -90,14 +90,14 @@ public class StateManager : MonoBehaviour
 	// Функция для вывода рамок, для обозначения рекддов , для отличия их от других модфикаций  
 	public void DrawBorder()
 	{
-		// Each later test overwrites border, so the last match wins: 3 loads Gold and 5 or more
-		// loads Diamond. Below 1, the border is left as it was.
+		// Each later test overwrites border, so the last match wins: 3 loads Gold, 6 loads Superior
+		// and any other 5 or more loads Diamond. Below 1, the border is left as it was.
 		bestScore = PlayerPrefs.GetInt("bestScore");
 
 		if (bestScore >= 6 && bestScore < 7) {
 			border = Resources.Load ("BorderSuperior") as Texture2D;
 		}
-		if (bestScore >= 5) {
+		else if (bestScore >= 5) {
 			border = Resources.Load ("BorderDiamond") as Texture2D;
 		}
 

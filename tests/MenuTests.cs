@@ -29,7 +29,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheBorderFollowsTheBestScore()
 	{
-		string[] borders = { null, "BorderBronze", "BorderSilver", "BorderGold", "BorderPlatinum", "BorderDiamond", "BorderDiamond" };
+		string[] borders = { null, "BorderBronze", "BorderSilver", "BorderGold", "BorderPlatinum", "BorderDiamond", "BorderSuperior", "BorderDiamond" };
 		for (int best = 0; best < borders.Length; best++)
 		{
 			SetPrefs("bestScore=" + best);

@@ -40,6 +40,17 @@ public class SoloTests : GameTest
 	}
 
 	[Fact]
+	public void ASpawnDelayStillMakesOnlyTheGivenNumberOfObstacles()
+	{
+		Start();
+		Tap(540, 1400);
+		Find<Obstacle>("Obstacles").spawnDelay = 0.5f;
+		Frames(3 * 60);
+		Assert.NotNull(GameObject.Find("Obstacle1"));
+		Assert.Null(GameObject.Find("Obstacle2"));
+	}
+
+	[Fact]
 	public void TheWallsCrashTheShip()
 	{
 		Start();

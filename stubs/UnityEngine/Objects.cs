@@ -143,6 +143,11 @@ namespace UnityEngine
 			Engine.invokes.Add(new Engine.Pending { target = this, method = methodName, due = Time.time + time });
 		}
 
+		public bool IsInvoking(string methodName)
+		{
+			return Engine.invokes.Exists(p => p.target == (object)this && p.method == methodName);
+		}
+
 		public void CancelInvoke(string methodName)
 		{
 			Engine.invokes.RemoveAll(p => p.target == (object)this && p.method == methodName);

@@ -358,7 +358,7 @@ namespace Assets.Code.States
                 if (loading)
                 {
                     if (GUI.Button(new Rect(50, 1770, 250, 100),
-                    thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKey(KeyCode.Escape))
+                    thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKeyDown(KeyCode.Escape))
                     {
                         audioController.PlaySound(audioController.click);
                         Exit();
@@ -368,9 +368,10 @@ namespace Assets.Code.States
                 if (!loading)
                 {
                     if (GUI.Button(new Rect(50, 1770, 250, 100),
-                        thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKey(KeyCode.Escape))
+                        thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKeyDown(KeyCode.Escape))
                     {
                         audioController.PlaySound(audioController.click);
+                        bannerView.Destroy();
                         foreach (GameObject o in allObstacles)
                         {
                             Destroy(o);
@@ -459,7 +460,7 @@ namespace Assets.Code.States
                 }
 
                 if (GUI.Button(new Rect(50, 1770, 250, 100),
-                    thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKey(KeyCode.Escape))
+                    thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKeyDown(KeyCode.Escape))
                 {
                     audioController.PlaySound(audioController.click);
                     Exit();
@@ -482,7 +483,7 @@ namespace Assets.Code.States
                     GUI.Label(new Rect(0, 300, 1080, 250), (200 - Player.transform.position.y).ToString(), menuSkin); 
                     
                     //to main menu while in game
-                    if (GUI.Button(new Rect(50, 1770, 250, 100), thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKey(KeyCode.Escape))
+                    if (GUI.Button(new Rect(50, 1770, 250, 100), thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKeyDown(KeyCode.Escape))
                     {
                         audioController.PlaySound(audioController.click);
                         controller.endOnline = true;
@@ -695,6 +696,7 @@ namespace Assets.Code.States
             bannerView.Hide();
             bannerView.Destroy();
             Destroy(End);
+            Destroy(OnlinePlayerOne);
             controller.endOnline = false;
             controller.OnlineGameEnable = false;
             beforeStart = false;
@@ -749,7 +751,7 @@ namespace Assets.Code.States
             {
                 //if before start actions 
                 // ACTION 0 -> button "Found NEW GAME!"
-                if (data[0] == 0)
+                if (data.Length < 2 && data[0] == 0)
                 {
                     randFromOnlineDone = true;
                 }
@@ -770,7 +772,7 @@ namespace Assets.Code.States
                     numberOfReceiveObs++;
                 }
 
-                if (data[0]==2 )
+                if (data.Length < 2 && data[0]==2 )
                 {
                     CancelInvoke("SendObstacles");
                     getObstacles = true; 
@@ -780,11 +782,11 @@ namespace Assets.Code.States
                     }
                 }
 
-                if (data[0] == 9 && data.Length >= 2)
+                if (data[0] == 9 && data.Length == 2)
                 {
                     materialNumber = data[1];
                 }
-                if (data[0] == 6)
+                if (data.Length < 2 && data[0] == 6)
                 {
                     OnlinePlayerReady = true;
                 }

@@ -158,7 +158,7 @@ namespace Assets.Code.States
                     // choose and becomes the generator.
                     if (sch >= 20)
                     {
-                        int n = UnityEngine.Random.Range(0, participants.Count - 1);
+                        int n = UnityEngine.Random.Range(0, participants.Count);
                         byte[] z = new byte[1];
                         PlayGamesPlatform.Instance.RealTime.SendMessage(true, participants[n].ParticipantId, z);
                         sended = true;
@@ -271,7 +271,7 @@ namespace Assets.Code.States
                 }
                 // EndTheGame is scheduled 4 seconds later, so the win or lose text stays on screen
                 // until then.
-                if (this.EndGame == true)
+                if (this.EndGame == true && !IsInvoking("EndTheGame"))
                 {
                     Invoke("EndTheGame", 4f);
                 }
@@ -512,21 +512,21 @@ namespace Assets.Code.States
             }
             if (prestart)
             {
-                if (data[0] == 8 && data.Length > 1)
+                if (data[0] == 8 && data.Length == 2)
                 {
                     // A ship message is [8, id]; only the id byte is kept.
                     ship = data[1];
                 }
 
 
-                if (data[0] == 0)
+                if (data.Length < 2 && data[0] == 0)
                 {
                     // Each single zero byte from another device's StateUpdate raises choose, and
                     // any nonzero value makes this device the generator.
                     choose++;
                 }
                 //accept that player1 ready
-                if (data[0] == 2)
+                if (data.Length < 2 && data[0] == 2)
                 {
                     onlinePlayer1Ready = true;
                 }
@@ -547,7 +547,7 @@ namespace Assets.Code.States
                         PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, IdentifierLoad);
                     }
                 }
-                if (data[0] == 4)
+                if (data.Length < 2 && data[0] == 4)
                 {
                     OnlinePlayer1Loadlvl = true;
                 }
@@ -576,7 +576,7 @@ namespace Assets.Code.States
                 }
                 // Explosion packet: X and Y floats are read from offsets 0 and 4, and the Bang
                 // object is cloned there.
-                if (data.Length > 8 && data[8] == 6)
+                if (data.Length == 9 && data[8] == 6)
                 {
                     byte[] BX = new byte[4];
                     byte[] BY = new byte[4];
@@ -589,7 +589,7 @@ namespace Assets.Code.States
                     Instantiate(Bang, CreateBang, Quaternion.identity);
                 }
                 //retunr to main menu
-                if (data[0] == 7)
+                if (data.Length < 2 && data[0] == 7)
                 {
                     EndGame = true;
                 }
