@@ -43,14 +43,14 @@ public class PlayerControl : MonoBehaviour
 	
 	public bool endOnline;
 	public bool Finish;
-	private OptionScript optionSrtipt;
+	private OptionScript optionScript;
 	
 	private void Start()
 	{
 		audioController = gameObject.GetComponent<AudioScript>();
 		manager = GameObject.Find ("GameManager");
 		textur = GameObject.Find ("Texture");
-		optionSrtipt = GameObject.Find("Option").GetComponent<OptionScript>();
+		optionScript = GameObject.Find("Option").GetComponent<OptionScript>();
 	}
 
 	private void FixedUpdate()
@@ -66,15 +66,15 @@ public class PlayerControl : MonoBehaviour
 				dir.Normalize();
 			// Option comes from OptionScript and is 4.7 by default, so full tilt turns the ship up
 			// to 4.7 degrees per physics step.
-			acc = dir *( -optionSrtipt.Option);
-			Debug.Log(optionSrtipt.Option);
+			acc = dir *( -optionScript.Option);
+			Debug.Log(optionScript.Option);
 			// rotation.z is the quaternion component, the sine of half the angle. A level ship
 			// gives 1.2, and a 60 degree lean gives 1.2 - 0.5 = 0.7.
 			SpeedCorrection = SlowLevel - Mathf.Abs(rigidbody.rotation.z);
 			force = rigidbody.rotation.z *-10f;
 			
 			Fxdv = Mathf.Sin (90f - Mathf.Abs (rigidbody.rotation.z)) * force * 2f; //погрешность кривой касательной
-			Rez = Rez + (0f + Fxdv) * DatFeel; // расчет доступности кривой касательной 
+			Rez = Rez + Fxdv * DatFeel; // расчет доступности кривой касательной 
 			
 			// speed closes Inert of the gap to Rez each step. With Inert 0.7, speed 0 and Rez 1,
 			// it goes to 0.7, then 0.91.
@@ -85,7 +85,7 @@ public class PlayerControl : MonoBehaviour
 				speed = speed - (speed - Rez) * Inert; // инерция
 			}
 			
-			ForceObj.transform.position = new Vector3 (Fxdv * optionSrtipt.Option*0.01f, -1.247096f, 0.0499195f); //траектория  передвижения по x
+			ForceObj.transform.position = new Vector3 (Fxdv * optionScript.Option*0.01f, -1.247096f, 0.0499195f); //траектория  передвижения по x
 			RezultObj.transform.position = new Vector3 (Rez, -1.807744f, 0.0499195f); // точный расчет доступности по траектории x
 			gameObject.transform.position = new Vector3 (speed*1.2f, 0f, 0f); // перемещения  геймобj по x относительно скорости
 			gameObject.transform.Rotate (acc);// поворот корабля
@@ -104,7 +104,7 @@ public class PlayerControl : MonoBehaviour
 			rigidbody.AddForce(new Vector3(0f, 5.5f, 0f)); // скорость взлета вверх
 			
 			float maxSpeed = 9f;
-			if(rigidbody.velocity.y > new Vector3(0, maxSpeed, 0).y) //скорость движения
+			if(rigidbody.velocity.y > maxSpeed) //скорость движения
 			{
 				rigidbody.velocity = new Vector3(rigidbody.velocity.x, maxSpeed, 0);
 			}
@@ -116,7 +116,7 @@ public class PlayerControl : MonoBehaviour
 			
 			force = rigidbody.rotation.z *-10f;
 			Fxdv = Mathf.Sin (90f - Mathf.Abs (rigidbody.rotation.z)) * force * 2f; //погрешность кривой касательной
-			Rez = Rez + (0f + Fxdv) * DatFeel; // расчет доступности кривой касательной 
+			Rez = Rez + Fxdv * DatFeel; // расчет доступности кривой касательной 
 			
 			if (speed < Rez) {
 				speed = speed + (Rez - speed) * Inert; //инерция

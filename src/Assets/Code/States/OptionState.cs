@@ -20,7 +20,7 @@ namespace Assets.Code.States
         /// Holds the live sensitivity; option is a local copy that is written back after each
         /// change.
         /// </summary>
-        private OptionScript optionScrtipt;
+        private OptionScript optionScript;
         private PlayerControl controller;
         private GUISkin gameSkin;
         private GUIStyle st;
@@ -34,8 +34,8 @@ namespace Assets.Code.States
             manager = managerRef;
             // Stops game time while this screen is open; PlayState sets it back to 1.
             Time.timeScale = 0;
-            optionScrtipt = GameObject.Find("Option").GetComponent<OptionScript>();
-            option = optionScrtipt.Option;
+            optionScript = GameObject.Find("Option").GetComponent<OptionScript>();
+            option = optionScript.Option;
             // GetInt returns 0 when the key was never saved, so a first visit shows 0%.
             sensePersent = PlayerPrefs.GetInt("sensePersent");
             controller = GameObject.Find("Player").GetComponent<PlayerControl>();
@@ -85,7 +85,7 @@ namespace Assets.Code.States
                 {
                     option = option + 0.01f;
                     sensePersent = sensePersent + 10;
-                    optionScrtipt.Option = option;
+                    optionScript.Option = option;
                     PlayerPrefs.SetFloat("Option", option);
                     PlayerPrefs.SetInt("sensePersent", sensePersent);
                     Debug.Log(sensePersent);
@@ -99,7 +99,7 @@ namespace Assets.Code.States
                 {
                     option = option - 0.01f;
                     sensePersent = sensePersent - 10;
-                    optionScrtipt.Option = option;
+                    optionScript.Option = option;
                     PlayerPrefs.SetFloat("Option", option);
                     PlayerPrefs.SetInt("sensePersent", sensePersent);
                     Debug.Log(sensePersent);
