@@ -18,7 +18,7 @@ namespace Assets.Code.States
 
         
         private bool beforeStart = false;
-        private List<Participant> participiants;
+        private List<Participant> participants;
         private Participant Myself;
 
         private int rand;
@@ -45,7 +45,7 @@ namespace Assets.Code.States
         private Vector3 spawnPosition1 = new Vector3(-2, 0, 0);
         private Vector3 spawnPosition2 = new Vector3(2, 0, 0);
         private GUISkin gameSkin;
-        private GUIStyle menuSkin;
+        private GUIStyle menuStyle;
         private bool lvlloading;
         private byte frame;
 
@@ -105,7 +105,7 @@ namespace Assets.Code.States
             PlayGamesPlatform.Activate();
             controller.endOnline = false;
             store = GameObject.Find("StoreManager").GetComponent<IAPScript>();
-            cloudConnected = GameObject.Find("Cloud").GetComponent<CloudConnected>();;
+            cloudConnected = GameObject.Find("Cloud").GetComponent<CloudConnected>();
             isCoinsGiven = false;
             thisLanguageManager = LanguageManager.Instance;
             backButtonTexture = Resources.Load("buttonTextureNormal") as Texture2D;
@@ -119,10 +119,10 @@ namespace Assets.Code.States
             coins = Resources.Load("coins") as Texture2D;
             leaderboardsButton = Resources.Load("ButtonShowBest") as Texture2D;
             
-            menuSkin = new GUIStyle();
-            menuSkin.fontSize = 32;
-            menuSkin.normal.textColor = Color.white;
-            menuSkin.alignment = TextAnchor.MiddleCenter;
+            menuStyle = new GUIStyle();
+            menuStyle.fontSize = 32;
+            menuStyle.normal.textColor = Color.white;
+            menuStyle.alignment = TextAnchor.MiddleCenter;
             audioController = GameObject.Find("Player").GetComponent<AudioScript>();
             camera = GameObject.Find("Main Camera");
             manager.audio.mute = false;
@@ -130,7 +130,7 @@ namespace Assets.Code.States
             camera.audio.volume = 0.06f;
         }
 
-        private void CreatingM()
+        private void CreateLevel()
         {
             //Действия проводимые перед стартом матча
             lvlloading = true;
@@ -155,7 +155,7 @@ namespace Assets.Code.States
                 Player.rigidbody.transform.rotation = Quaternion.identity;
             }
 
-            if (beforeStart && participiants.Count>1) 
+            if (beforeStart && participants.Count>1) 
             {
                
                 Player.rigidbody.transform.position = Vector3.zero;
@@ -164,7 +164,7 @@ namespace Assets.Code.States
                 if (!ready)
                 {
                     Participant p = PlayGamesPlatform.Instance.RealTime.GetSelf();
-                    if (participiants[1].ParticipantId == p.ParticipantId)
+                    if (participants[1].ParticipantId == p.ParticipantId)
                     {
                         isHosting = true;
                     }
@@ -174,7 +174,7 @@ namespace Assets.Code.States
 
                 if (randFromOnlineDone && randomDone && isHosting && !lvlloading)
                 {
-                    CreatingM();
+                    CreateLevel();
                 }
 
                 if (randFromOnlineDone && randomDone && isHosting && lvlloaded && numberOfSendObs < allObstacles.Length)
@@ -416,17 +416,17 @@ namespace Assets.Code.States
             {
                 if(randFromOnlineDone)
                 {
-                    GUI.Label(new Rect(200, 400, 600, 250), thisLanguageManager.GetTextValue("YourEnemyReady.Key") + " ", menuSkin);
+                    GUI.Label(new Rect(200, 400, 600, 250), thisLanguageManager.GetTextValue("YourEnemyReady.Key") + " ", menuStyle);
                 }
 
                 if (!randFromOnlineDone)
                 {
-                    GUI.Label(new Rect(200, 400, 600, 250),thisLanguageManager.GetTextValue("YourEnemyNotReady.Key") + " ", menuSkin);
+                    GUI.Label(new Rect(200, 400, 600, 250),thisLanguageManager.GetTextValue("YourEnemyNotReady.Key") + " ", menuStyle);
                 }
 
-                if (numberOfSendObs>0 && numberOfSendObs!=0)
+                if (numberOfSendObs>0)
                 {
-                    GUI.Label(new Rect(200, 600, 600, 250), thisLanguageManager.GetTextValue("Loading.Key") + (numberOfSendObs*100/31).ToString() + "%", menuSkin);
+                    GUI.Label(new Rect(200, 600, 600, 250), thisLanguageManager.GetTextValue("Loading.Key") + (numberOfSendObs*100/31).ToString() + "%", menuStyle);
 
                     string progress = string.Empty;
 
@@ -435,12 +435,12 @@ namespace Assets.Code.States
                         progress += "|";
                     }
 
-                    GUI.Label(new Rect(200, 650, 600, 250), progress, menuSkin);
+                    GUI.Label(new Rect(200, 650, 600, 250), progress, menuStyle);
                 }
 
-                if (numberOfReceiveObs > 0 && numberOfReceiveObs != 0)
+                if (numberOfReceiveObs > 0)
                 {
-                    GUI.Label(new Rect(200, 600, 600, 250), thisLanguageManager.GetTextValue("Loading.Key") + (numberOfReceiveObs * 100 / 31).ToString() + "%", menuSkin);
+                    GUI.Label(new Rect(200, 600, 600, 250), thisLanguageManager.GetTextValue("Loading.Key") + (numberOfReceiveObs * 100 / 31).ToString() + "%", menuStyle);
 
                     string progress = string.Empty;
                     for (int i = 0; i <= (numberOfReceiveObs * 10 / 31); i++)
@@ -448,9 +448,9 @@ namespace Assets.Code.States
                         progress += "|";
                     }
 
-                    GUI.Label(new Rect(200, 650, 600, 250), progress, menuSkin);
+                    GUI.Label(new Rect(200, 650, 600, 250), progress, menuStyle);
                 }
-                GUI.Label(new Rect(0, 1100, 1080, 200), thisLanguageManager.GetTextValue("EnemyFound.Key"), menuSkin);
+                GUI.Label(new Rect(0, 1100, 1080, 200), thisLanguageManager.GetTextValue("EnemyFound.Key"), menuStyle);
                 if (GUI.Button(new Rect(415, 1300, 250, 100), thisLanguageManager.GetTextValue("Accept.Key"), backButtonStyle))
                 {
                     byte[] data = new byte[1];
@@ -473,14 +473,14 @@ namespace Assets.Code.States
                 {
                     if (Player.transform.position.y > OnlinePlayerOne.transform.position.y)
                     {
-                        GUI.Label(new Rect(0, 200, 1080, 250), "1", menuSkin);
+                        GUI.Label(new Rect(0, 200, 1080, 250), "1", menuStyle);
                     }
 
                     if (Player.transform.position.y < OnlinePlayerOne.transform.position.y)
                     {
-                        GUI.Label(new Rect(0, 200, 1080, 250), "2", menuSkin);
+                        GUI.Label(new Rect(0, 200, 1080, 250), "2", menuStyle);
                     }
-                    GUI.Label(new Rect(0, 300, 1080, 250), (200 - Player.transform.position.y).ToString(), menuSkin); 
+                    GUI.Label(new Rect(0, 300, 1080, 250), (200 - Player.transform.position.y).ToString(), menuStyle); 
                     
                     //to main menu while in game
                     if (GUI.Button(new Rect(50, 1770, 250, 100), thisLanguageManager.GetTextValue("Back.Key"), backButtonStyle) || Input.GetKeyDown(KeyCode.Escape))
@@ -506,11 +506,11 @@ namespace Assets.Code.States
                         isCoinsGiven = true;
                     }
 
-                    GUI.Label(new Rect(0, 250, 1080, 250), thisLanguageManager.GetTextValue("YouHaveWon.Key"), menuSkin);
+                    GUI.Label(new Rect(0, 250, 1080, 250), thisLanguageManager.GetTextValue("YouHaveWon.Key"), menuStyle);
                     GUI.DrawTexture(new Rect(284, 450, 512, 512), cupTexture);
-                    GUI.Label(new Rect(300, 900, 150, 200), thisLanguageManager.GetTextValue("Earned.Key") + "   " + coinsGiven.ToString(), menuSkin);
-                    GUI.Label(new Rect(500, 900, 500, 200), coins, menuSkin);
-                    GUI.Label(new Rect(0, 1150, 1080, 100), new GUIContent(cloudConnected.onlineWinsCount == 1 ? cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Win.Key") : (cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Wins.Key")), cupTexture), menuSkin);
+                    GUI.Label(new Rect(300, 900, 150, 200), thisLanguageManager.GetTextValue("Earned.Key") + "   " + coinsGiven.ToString(), menuStyle);
+                    GUI.Label(new Rect(500, 900, 500, 200), coins, menuStyle);
+                    GUI.Label(new Rect(0, 1150, 1080, 100), new GUIContent(cloudConnected.onlineWinsCount == 1 ? cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Win.Key") : (cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Wins.Key")), cupTexture), menuStyle);
                    
                     if (GUI.Button(new Rect(40, 1520, 500, 260), endGameButton))
                     {
@@ -527,8 +527,8 @@ namespace Assets.Code.States
                 if (ILOOSE)
                 {
                     bannerView.Show();
-                    GUI.Label(new Rect(0, 400, 1080, 250), thisLanguageManager.GetTextValue("YouHaveLost.Key"), menuSkin);
-                    GUI.Label(new Rect(0, 1150, 1080, 100), new GUIContent(cloudConnected.onlineWinsCount == 1 ? cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Win.Key") : (cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Wins.Key")), cupTexture), menuSkin);
+                    GUI.Label(new Rect(0, 400, 1080, 250), thisLanguageManager.GetTextValue("YouHaveLost.Key"), menuStyle);
+                    GUI.Label(new Rect(0, 1150, 1080, 100), new GUIContent(cloudConnected.onlineWinsCount == 1 ? cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Win.Key") : (cloudConnected.onlineWinsCount.ToString() + " " + thisLanguageManager.GetTextValue("Wins.Key")), cupTexture), menuStyle);
                     if (GUI.Button(new Rect(40, 1520, 500, 260), endGameButton))
                     {
                         Exit();
@@ -544,7 +544,7 @@ namespace Assets.Code.States
 
             if (loading)
             {
-                GUI.Label(new Rect(200, 200, 600, 250), thisLanguageManager.GetTextValue("Loading.Key")+ progr.ToString(), menuSkin);
+                GUI.Label(new Rect(200, 200, 600, 250), thisLanguageManager.GetTextValue("Loading.Key")+ progr.ToString(), menuStyle);
             }
         }
 
@@ -556,17 +556,11 @@ namespace Assets.Code.States
             //the win count is stored as 3 digits
             //each digit is saved separately
 
-            int firstNumb = cloudConnected.onlineWinsCount / 100;
-            byte firstNumb0 = Convert.ToByte(firstNumb);
-            cloudConnected.SaveState(10, 0, firstNumb0);
+            cloudConnected.SaveState(10, 0, Convert.ToByte(cloudConnected.onlineWinsCount / 100));
 
-            int secondNumb = (cloudConnected.onlineWinsCount%100)/10;
-            byte secondNumb0 = Convert.ToByte(secondNumb);
-            cloudConnected.SaveState(11, 0, secondNumb0);
+            cloudConnected.SaveState(11, 0, Convert.ToByte((cloudConnected.onlineWinsCount%100)/10));
 
-            int thirdNumb = cloudConnected.onlineWinsCount%10;
-            byte thirdNumb0 = Convert.ToByte(thirdNumb);
-            cloudConnected.SaveState(12, 0, thirdNumb0);
+            cloudConnected.SaveState(12, 0, Convert.ToByte(cloudConnected.onlineWinsCount%10));
 
             cloudConnected.LoadShips();
 
@@ -668,7 +662,7 @@ namespace Assets.Code.States
         {
             if (success)
             {
-                participiants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
+                participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
 
                 beforeStart = true;
 
@@ -814,11 +808,11 @@ namespace Assets.Code.States
                         zRot[i] = data[i + 8];
                     }
 
-                   Vector3 seizer, seizerRot = new Vector3(0f, 0f, BitConverter.ToSingle(zRot, 0));
-                   seizer = new Vector3(BitConverter.ToSingle(xPos, 0), BitConverter.ToSingle(yPos, 0), 0f);
+                   Vector3 opponentPosition, opponentRotation = new Vector3(0f, 0f, BitConverter.ToSingle(zRot, 0));
+                   opponentPosition = new Vector3(BitConverter.ToSingle(xPos, 0), BitConverter.ToSingle(yPos, 0), 0f);
 
-                   OnlinePlayerOne.rigidbody.position = seizer;
-                   OnlinePlayerOne.rigidbody.transform.eulerAngles = seizerRot;
+                   OnlinePlayerOne.rigidbody.position = opponentPosition;
+                   OnlinePlayerOne.rigidbody.transform.eulerAngles = opponentRotation;
                     recived = true;
                     length = data.Length;
                 }
@@ -834,8 +828,8 @@ namespace Assets.Code.States
                         yPos[i] = data[i + 4];
                     }
 
-                    var seizer = new Vector3(BitConverter.ToSingle(xPos, 0), BitConverter.ToSingle(yPos, 0), 0f);
-                    Instantiate(Bang, seizer, Quaternion.identity);
+                    var bangPosition = new Vector3(BitConverter.ToSingle(xPos, 0), BitConverter.ToSingle(yPos, 0), 0f);
+                    Instantiate(Bang, bangPosition, Quaternion.identity);
                 }
 
                 if (data.Length < 5 && data[0] == 5)

@@ -34,7 +34,7 @@ namespace Assets.Code.States
         private int numberOfPlayers = 1;
         private PlayerControl SendController;
         private GUISkin gameSkin;
-        private GUIStyle menuSkin;
+        private GUIStyle menuStyle;
         private GUIStyle scoreStyle;
         /// <summary>
         /// Phase flags: menu when gameStart and prestart are both false, ready-up while prestart is
@@ -61,7 +61,7 @@ namespace Assets.Code.States
         private bool loadlvl = false;
         /// <summary>
         /// Y for the next received obstacle, starting at 6 and stepping by 6 so it matches the
-        /// 6*(i+1) that CreatingM uses.
+        /// 6*(i+1) that CreateLevel uses.
         /// </summary>
         private int YObs = 6;
         private List<GameObject> ListObstacles = new List<GameObject>();
@@ -91,7 +91,7 @@ namespace Assets.Code.States
         /// </summary>
         private bool sended = false;
         /// <summary>
-        /// True only after CreatingM has built exactly 31 obstacles.
+        /// True only after CreateLevel has built exactly 31 obstacles.
         /// </summary>
         private bool lvlloaded = false;
         /// <summary>
@@ -170,7 +170,7 @@ namespace Assets.Code.States
                 // a single build.
                 if (choose > 0 && loadlvl == false)
                 {
-                    CreatingM();
+                    CreateLevel();
                     checkingServer = "true";
                     loadlvl = true;
 
@@ -283,14 +283,14 @@ namespace Assets.Code.States
         /// for example i = 2 gives Y 18. Receivers rebuild the same Y pattern from YObs, so only X
         /// has to be sent.
         /// </summary>
-        private void CreatingM()
+        private void CreateLevel()
         {
             for (int i = 0; i <= 30; i++)
             {
                 //Обстаклы создаются
-                Vector3 go1 = new Vector3(UnityEngine.Random.Range(6f, 10.1f), 6f * (i + 1), 0f);
+                Vector3 obstaclePos = new Vector3(UnityEngine.Random.Range(6f, 10.1f), 6f * (i + 1), 0f);
 
-                ListObstacles.Add(Instantiate(Obstacles, go1, Quaternion.identity) as GameObject);
+                ListObstacles.Add(Instantiate(Obstacles, obstaclePos, Quaternion.identity) as GameObject);
                 Debug.Log(ListObstacles.Count);
 
             }
@@ -328,16 +328,16 @@ namespace Assets.Code.States
             {
                 if (prestart == false)
                 {
-                    // The menuSkin style built here is reused later by the ready-up labels and the
+                    // The menuStyle built here is reused later by the ready-up labels and the
                     // loading label.
                     GUI.skin = this.gameSkin;
-                    this.menuSkin = new GUIStyle();
-                    this.menuSkin.fontSize = 32;
-                    this.menuSkin.normal.textColor = Color.white;
-                    this.menuSkin.alignment = TextAnchor.MiddleCenter;
+                    this.menuStyle = new GUIStyle();
+                    this.menuStyle.fontSize = 32;
+                    this.menuStyle.normal.textColor = Color.white;
+                    this.menuStyle.alignment = TextAnchor.MiddleCenter;
 
                     //button Create
-                    if (GUI.Button(new Rect(50, 50, 400, 200), "Create Game", this.menuSkin))
+                    if (GUI.Button(new Rect(50, 50, 400, 200), "Create Game", this.menuStyle))
                     {
                         // Each room button passes this object to the plugin as the listener, so
                         // OnRoomConnected and the message callbacks receive the outcome.
@@ -345,25 +345,25 @@ namespace Assets.Code.States
                         inLoading = true;
                     }
                     //button Connect
-                    if (GUI.Button(new Rect(50, 460, 400, 200), "Connect Game", this.menuSkin))
+                    if (GUI.Button(new Rect(50, 460, 400, 200), "Connect Game", this.menuStyle))
                     {
                         PlayGamesPlatform.Instance.RealTime.AcceptFromInbox(this);
                         inLoading = true;
                     }
                     //button Random
-                    if (GUI.Button(new Rect(500, 660, 400, 200), "Random Game", this.menuSkin))
+                    if (GUI.Button(new Rect(500, 660, 400, 200), "Random Game", this.menuStyle))
                     {
                         PlayGamesPlatform.Instance.RealTime.CreateQuickGame(MinOpponents, MaxOpponents, GameVariant, this);
                         inLoading = true;
                     }
-                    if (GUI.Button(new Rect(500, 960, 400, 200), "Back", this.menuSkin))
+                    if (GUI.Button(new Rect(500, 960, 400, 200), "Back", this.menuStyle))
                     {
                         this.manager.SwitchState(new BeginState(this.manager));
                     }
                 }
                 if (prestart == true)
                 {
-                    if (GUI.Button(new Rect(500, 660, 400, 200), "Start", this.menuSkin))
+                    if (GUI.Button(new Rect(500, 660, 400, 200), "Start", this.menuStyle))
                     {
                         // Marks this player ready and tells every peer with a reliable [2].
                         playerReady = true;
@@ -373,8 +373,8 @@ namespace Assets.Code.States
                         PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, PlayerAccept); //отсылаем что этот типо готов
                     }
 
-                    GUI.Label(new Rect(100, 360, 400, 200), playerReady.ToString(), this.menuSkin);
-                    GUI.Label(new Rect(100, 360, 400, 200), onlinePlayer1Ready.ToString(), this.menuSkin);
+                    GUI.Label(new Rect(100, 360, 400, 200), playerReady.ToString(), this.menuStyle);
+                    GUI.Label(new Rect(100, 360, 400, 200), onlinePlayer1Ready.ToString(), this.menuStyle);
                     switch (numberOfPlayers)
                     {
                         case 1:
@@ -389,8 +389,8 @@ namespace Assets.Code.States
                     {
                         // Shows how many picks and obstacles this device has counted; for example
                         // Nl 31 once the full layout has arrived.
-                        GUI.Label(new Rect(300, 360, 400, 200), "Nch " + choose.ToString(), this.menuSkin);
-                        GUI.Label(new Rect(500, 360, 400, 200), "Nl " + NumberOfLoad.ToString(), this.menuSkin);
+                        GUI.Label(new Rect(300, 360, 400, 200), "Nch " + choose.ToString(), this.menuStyle);
+                        GUI.Label(new Rect(500, 360, 400, 200), "Nl " + NumberOfLoad.ToString(), this.menuStyle);
                     }
                 }
             }
@@ -424,7 +424,7 @@ namespace Assets.Code.States
             if (inLoading == true)
             {
                 //loading stuff
-                GUI.Label(new Rect(340, 1100, 400, 200), "...loading...", this.menuSkin);
+                GUI.Label(new Rect(340, 1100, 400, 200), "...loading...", this.menuStyle);
 
             }
         }
@@ -535,8 +535,8 @@ namespace Assets.Code.States
                 {
                     checkingServer = "false";
                     //координаты
-                    Vector3 go1 = new Vector3(BitConverter.ToSingle(data, 0), YObs, 0);
-                    ListObstacles.Add(Instantiate(Obstacles, go1, Quaternion.identity) as GameObject);
+                    Vector3 obstaclePos = new Vector3(BitConverter.ToSingle(data, 0), YObs, 0);
+                    ListObstacles.Add(Instantiate(Obstacles, obstaclePos, Quaternion.identity) as GameObject);
 
                     YObs = YObs + 6;
                     NumberOfLoad++;
@@ -567,11 +567,11 @@ namespace Assets.Code.States
                         Y[i] = data[i + 4];
                         Angle[i] = data[i + 8];
                     }
-                    Vector3 Rotate;
-                    Vector3 respawn = new Vector3(0, 0, BitConverter.ToSingle(Angle, 0));
-                    Rotate = new Vector3(BitConverter.ToSingle(X, 0), BitConverter.ToSingle(Y, 0), 0);
-                    OnlinePlayer1.rigidbody.position = Rotate;
-                    OnlinePlayer1.rigidbody.transform.eulerAngles = respawn;
+                    Vector3 opponentPosition;
+                    Vector3 opponentRotation = new Vector3(0, 0, BitConverter.ToSingle(Angle, 0));
+                    opponentPosition = new Vector3(BitConverter.ToSingle(X, 0), BitConverter.ToSingle(Y, 0), 0);
+                    OnlinePlayer1.rigidbody.position = opponentPosition;
+                    OnlinePlayer1.rigidbody.transform.eulerAngles = opponentRotation;
                     polucperem = BitConverter.ToSingle(data, 0);
                 }
                 // Explosion packet: X and Y floats are read from offsets 0 and 4, and the Bang
@@ -585,8 +585,8 @@ namespace Assets.Code.States
                         BX[i] = data[i];
                         BY[i] = data[i + 4];
                     }
-                    Vector3 CreateBang = new Vector3(BitConverter.ToSingle(BX, 0), BitConverter.ToSingle(BY, 0), 0);
-                    Instantiate(Bang, CreateBang, Quaternion.identity);
+                    Vector3 bangPosition = new Vector3(BitConverter.ToSingle(BX, 0), BitConverter.ToSingle(BY, 0), 0);
+                    Instantiate(Bang, bangPosition, Quaternion.identity);
                 }
                 //retunr to main menu
                 if (data.Length < 2 && data[0] == 7)
