@@ -35,11 +35,11 @@ public class InterstitialScript : MonoBehaviour {
 
 	public void GetReadyToShowIntertitialAd(int possibility)
 	{
-		// Int Random.Range excludes 20, so ranDom is 0 to 19 and the chance is possibility/20. For
+		// Int Random.Range excludes 20, so roll is 0 to 19 and the chance is possibility/20. For
 		// example, 5 gives 25%, 0 never and 20 always.
-		int ranDom = UnityEngine.Random.Range (0, 20);
+		int roll = UnityEngine.Random.Range (0, 20);
 
-		if (ranDom < possibility) {
+		if (roll < possibility) {
 			showInterstitial = true;
 			interstitial.LoadAd (requestInter);
 		}

@@ -12,11 +12,11 @@ public class TextureChoose : MonoBehaviour {
 	public Material Platinum;
 	public Material Diamond;
 	public CloudConnected cloudConnected;
-	public byte _numb;
+	public byte chosenShip;
 	// Use this for initialization
 	void Start () {
 		renderer.material = defaultMat;
-		_numb = 6;
+		chosenShip = 6;
 	}
 	
 	// Update is called once per frame
@@ -27,14 +27,14 @@ public class TextureChoose : MonoBehaviour {
 	{
 		for (int i = 0; i<=5; i++)
 		{
-			// If no entry equals 2, _numb keeps its old value, and the starting 6 matches no case
+			// If no entry equals 2, chosenShip keeps its old value, and the starting 6 matches no case
 			// and leaves the default material.
 			if(cloudConnected.ships[i] == 2){
-				_numb = (byte)i;
+				chosenShip = (byte)i;
 				break;
 			}
 		}
-		switch (_numb) 
+		switch (chosenShip) 
 		{
 		case 0: 
 		{

@@ -190,25 +190,19 @@ namespace Assets.Code.States
 				showLogoOnStart = false;
 			}
 			
-			try
+			if(signedIn && !cloudConnected.dataLoaded && controller.signInOnStart)
 			{
-				if(signedIn && !cloudConnected.dataLoaded && controller.signInOnStart)
+				counter++;
+				if (counter == 30)	
 				{
-					counter++;
-					if (counter == 30)	
-					{
-						Social.localUser.Authenticate((bool success) => {
-						  	if (success) 
-							{
-								signedIn = true;
-						  	}
-						});
-						counter = 0;
-					}
+					Social.localUser.Authenticate((bool success) => {
+					  	if (success) 
+						{
+							signedIn = true;
+					  	}
+					});
+					counter = 0;
 				}
-			}
-			finally
-			{
 			}
 			
 			if (cloudConnected.dataLoaded)

@@ -671,7 +671,7 @@ namespace Assets.Code.States
                 GameObject onlineTexture = GameObject.Find("Texture");
                 byte[] data = new byte[2];
                 data[0] = 9;
-                data[1] = onlineTexture.GetComponent<TextureChoose>()._numb;
+                data[1] = onlineTexture.GetComponent<TextureChoose>().chosenShip;
                 PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, data);
             }
             else
