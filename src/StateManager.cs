@@ -65,7 +65,7 @@ public class StateManager : MonoBehaviour
 	
 	private void OnGUI()
 	{
-		GUI.matrix = Matrix4x4.TRS(new Vector3(0,0,0), Quaternion.identity, new Vector3(resolution_ratio_x, resolution_ratio_y, 1));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(resolution_ratio_x, resolution_ratio_y, 1));
 
 		//проверка рамок
 		if (border != null)
